@@ -31,24 +31,24 @@ public static class PlayerPrefsX
         return Get(key, string.Empty, 0, value => value).ToList();
     }
 
-    public static bool SetBoolArray(string key, bool[] values)
+    public static void SetBoolArray(string key, bool[] values)
     {
-        return Set(key, values);
+        Set(key, values);
     }
 
-    public static bool SetIntArray(string key, int[] values)
+    public static void SetIntArray(string key, int[] values)
     {
-        return Set(key, values);
+        Set(key, values);
     }
 
-    public static bool SetFloatArray(string key, float[] values)
+    public static void SetFloatArray(string key, float[] values)
     {
-        return Set(key, values);
+        Set(key, values);
     }
 
-    public static bool SetStringArray(string key, string[] values)
+    public static void SetStringArray(string key, string[] values)
     {
-        return Set(key, values);
+        Set(key, values);
     }
 
     private static T[] Get<T>(string key, T defaultValue, int defaultSize, Func<string, T> parse)
@@ -61,9 +61,8 @@ public static class PlayerPrefsX
         return stored.Length == 0 ? new T[0] : stored.Split(Separator).Select(parse).ToArray();
     }
 
-    private static bool Set<T>(string key, T[] values)
+    private static void Set<T>(string key, T[] values)
     {
         PlayerPrefs.SetString(key, string.Join(Separator, values.Select(value => Convert.ToString(value, CultureInfo.InvariantCulture))));
-        return true;
     }
 }

@@ -13,11 +13,10 @@ namespace UnityEngine
     {
         public string name { get; set; }
 
-        /// <summary>Deactivates the object and takes it out of the scene.</summary>
+        /// <summary>Deactivates a game object and takes it out of the scene.</summary>
         public static void Destroy(Object obj)
         {
-            GameObject gameObject = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (gameObject != null)
+            if (obj is GameObject gameObject)
             {
                 gameObject.SetActive(false);
                 gameObject.transform.SetParent(null);
