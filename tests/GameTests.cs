@@ -39,6 +39,14 @@ public class GameTests
         scene.Command("answer " + Current(scene).correct);
     }
 
+    /// <summary>The same promotion is not raised twice: the next right answer opens no popup.</summary>
+    private static void AssertNoEventOnReplay(Scene scene)
+    {
+        scene.Command("next");
+        AnswerRight(scene);
+        Assert.False(scene.popupPanel.activeSelf);
+    }
+
     private static void Select(string key, int index)
     {
         bool[] selected = new bool[6];
@@ -61,9 +69,9 @@ public class GameTests
         return manager.PlayableQuestionsSet.Select(question => question.id).ToList();
     }
 
-    private static void WriteResource(string path, string json)
+    private static string ResourceFile(string path)
     {
-        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "json", path + ".json"), json);
+        return Path.Combine(AppContext.BaseDirectory, "Resources", "json", path + ".json");
     }
 
     [Fact]
@@ -231,9 +239,7 @@ public class GameTests
         AnswerRight(scene);
         AssertOnScreen(scene, "OnlyOneEventImage: [OnlyOneEventCategoriesPicto0]", "OnlyOneEventFirstText: Baked product",
             "OnlyOneEventSecondText: Master baker", "winsText: You win");
-        scene.Command("next");
-        AnswerRight(scene);
-        Assert.False(scene.popupPanel.activeSelf);
+        AssertNoEventOnReplay(scene);
 
         // Continent ranks, once three categories are played there.
         PlayerPrefs.DeleteAll();
@@ -253,9 +259,7 @@ public class GameTests
         AnswerRight(scene);
         AssertOnScreen(scene, "OnlyOneEventImage: [continent3Persos2]", "OnlyOneEventFirstText: West Europe", "OnlyOneEventSecondText: Master baker");
         Assert.DoesNotContain("continentText: West Europe", Screen(scene));
-        scene.Command("next");
-        AnswerRight(scene);
-        Assert.False(scene.popupPanel.activeSelf);
+        AssertNoEventOnReplay(scene);
 
         // The last unasked question.
         PlayerPrefs.DeleteAll();
@@ -266,9 +270,7 @@ public class GameTests
         scene.Command("play");
         AnswerRight(scene);
         AssertOnScreen(scene, "OnlyOneEventImage: [OnlyOneEventMasterBaker]", "OnlyOneEventFirstText: Every question answered", "winsText: You win");
-        scene.Command("next");
-        AnswerRight(scene);
-        Assert.False(scene.popupPanel.activeSelf);
+        AssertNoEventOnReplay(scene);
     }
 
     private static string QuestionJson(string id, int answers, string category, string continent, string answer = "0")
@@ -297,7 +299,7 @@ public class GameTests
     [Fact]
     public void PlayableSet_KeepsOnlyAnswerableQuestionsOfTheSelection()
     {
-        WriteResource("Questions/Filter", "{\"questions\":[" + string.Join(",",
+        File.WriteAllText(ResourceFile("Questions/Filter"), "{\"questions\":[" + string.Join(",",
             QuestionJson("five", 5, "Process", "West Europe"), QuestionJson("one", 1, "Process", "West Europe"),
             QuestionJson("unknownCategory", 2, "Pastry", "West Europe"), QuestionJson("unknownContinent", 2, "Process", "Antarctica"),
             QuestionJson("international", 2, "Process", "International"), QuestionJson("europe", 3, "Baked product", "West Europe"),
@@ -337,7 +339,7 @@ public class GameTests
     [Fact]
     public void Translation_ReadsFlatKeysThenDottedPaths()
     {
-        WriteResource("Interface/Flat", "{\"translations\":{\"home.play-btn\":\"Flat\",\"home\":{\"play-btn\":\"Nested\",\"rules\":{\"title\":\"Deep\"}}}}");
+        File.WriteAllText(ResourceFile("Interface/Flat"), "{\"translations\":{\"home.play-btn\":\"Flat\",\"home\":{\"play-btn\":\"Nested\",\"rules\":{\"title\":\"Deep\"}}}}");
         TextInterfaceManager texts = new TextInterfaceManager("Flat");
 
         Assert.Equal("Flat", texts.getTranslation("home.play-btn"));
@@ -352,7 +354,7 @@ public class GameTests
 
     private static JsonData ReadResource(string path)
     {
-        return JsonMapper.ToObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "json", path + ".json")));
+        return JsonMapper.ToObject(File.ReadAllText(ResourceFile(path)));
     }
 
     [Fact]
