@@ -77,6 +77,7 @@ public class GameManager : MonoBehaviour
 		{
 			//Then destroy this. This enforces our singleton pattern, meaning there can only ever be one instance of a GameManager.
 			Destroy(gameObject);
+			return;
 		}
 		
 		DontDestroyOnLoad(gameObject);
@@ -190,17 +191,20 @@ public class GameManager : MonoBehaviour
         int categoryTier = 0;
         // Tier held before this answer counts. It is compared with the tier after the increment so
         // that a promotion event is raised only once, at the moment a threshold is crossed.
-        if (categoriesCounter[categoryIndex] >= this.getCategoryParam("thirdtier"))
+        if (categoryIndex >= 0 && categoryIndex <= 5)
         {
-            categoryTier = 3;
-        }
-        else if (categoriesCounter[categoryIndex] >= this.getCategoryParam("secondtier"))
-        {
-            categoryTier = 2;
-        }
-        else if (categoriesCounter[categoryIndex] >= this.getCategoryParam("firsttier"))
-        {
-            categoryTier = 1;
+            if (categoriesCounter[categoryIndex] >= this.getCategoryParam("thirdtier"))
+            {
+                categoryTier = 3;
+            }
+            else if (categoriesCounter[categoryIndex] >= this.getCategoryParam("secondtier"))
+            {
+                categoryTier = 2;
+            }
+            else if (categoriesCounter[categoryIndex] >= this.getCategoryParam("firsttier"))
+            {
+                categoryTier = 1;
+            }
         }
 
         // Tester la montée en grade dans le continent

@@ -97,6 +97,13 @@ public class PlayController : MonoBehaviour
             answerButton [i].gameObject.SetActive(false);
         }
         question = GameManager.instance.questionsManager.getNextQuestion ();
+        if (question == null)
+        {
+            // No question fits the chosen categories and continents: nothing to answer, no clock.
+            questionPending = false;
+            GamePanel.SetActive(false);
+            return;
+        }
         questionText.text = question.question;
 
         for (int i = 0; i < question.answers.Count; i++)

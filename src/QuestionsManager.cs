@@ -195,16 +195,21 @@ public class QuestionsManager
 	/**
 	 * Retourne la prochaine question
      * Si plus de question, le set est reconstruit avec les questions déjà posées
+     * Retourne null si aucune question ne correspond à la sélection
 	 */
 	public Question getNextQuestion()
 	{
         int rid = 0;
         // When the set is empty it is rebuilt including asked questions, so play can go on after
         // everything has been seen; the result can still be empty if the filters reject every
-        // question.
+        // question, and then there is no question to return.
         if (PlayableQuestionsSet.Count == 0) // toutes les questions de catégories jouables ont été posées
         {
             makePlayableQuestionsSet(true);
+        }
+        if (PlayableQuestionsSet.Count == 0)
+        {
+            return null;
         }
 
         // On affiche pas la question precedente

@@ -225,6 +225,16 @@ public class GameTests
         scene.Frame(32);
         AssertOnScreen(scene, "WrongTitle: Wrong answer", "WrongCorrectAnswer: Sourdough");
         Assert.DoesNotContain(Screen(scene), line => line.StartsWith("AnswerDetails") || line.StartsWith("questionText"));
+
+        // No question is of Local specificities in Oceania: no question shows, and the clock left running stops.
+        scene.Command("next");
+        scene.Command("dashboard");
+        scene.Command("continent 0");
+        scene.Command("continent 4");
+        scene.Command("play");
+        scene.Frame(32);
+        AssertOnScreen(scene, "SelectedContinentText: Oceania");
+        Assert.DoesNotContain(Screen(scene), line => line.StartsWith("questionText") || line.StartsWith("Wrong"));
     }
 
     [Fact]
@@ -271,6 +281,12 @@ public class GameTests
         AnswerRight(scene);
         AssertOnScreen(scene, "OnlyOneEventImage: [OnlyOneEventMasterBaker]", "OnlyOneEventFirstText: Every question answered", "winsText: You win");
         AssertNoEventOnReplay(scene);
+
+        // A question of no known category raises nothing and still leaves the pool.
+        Question pastry = new Question(JsonMapper.ToObject(QuestionJson("pastry", 2, "Pastry", "West Europe")));
+        scene.gameManager.questionsManager.PlayableQuestionsSet.Add(pastry);
+        Assert.False(scene.gameManager.addScore(pastry, 3f).isEvent());
+        Assert.DoesNotContain(pastry, scene.gameManager.questionsManager.PlayableQuestionsSet);
     }
 
     private static string QuestionJson(string id, int answers, string category, string continent, string answer = "0")
