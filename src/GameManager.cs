@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour
      */
     public MBEvent addScore(Question question, float yeast)
     {
-        int categoryIndex = question.getCateroryIndex();
+        int categoryIndex = question.getCategoryIndex();
         int continentIndex = question.getContinentIndex();
 
         // Sampled before this answer is recorded, so the master-baker event further down fires

@@ -63,7 +63,7 @@ public class Question
     /// Matching ignores case; any category not listed gives -1, which callers must check before
     /// using it as an index.
     /// </summary>
-    public int getCateroryIndex() {
+    public int getCategoryIndex() {
         int catIndex = -1;
         switch (category.ToLower()) {
         case "baked product":
@@ -89,32 +89,32 @@ public class Question
     }
 
     public int getContinentIndex() {
-        int contCatIndex = -1;
+        int continentIndex = -1;
         switch (continent.ToLower()) {
         case "north america":
-            contCatIndex = 0;
+            continentIndex = 0;
             break;
         case "latam":
-            contCatIndex = 1;
+            continentIndex = 1;
             break; 
         case "west europe":
-            contCatIndex = 2;
+            continentIndex = 2;
             break;
         case "middle-east africa":
-            contCatIndex = 3;
+            continentIndex = 3;
             break;
         case "ocea":
-            contCatIndex = 4;
+            continentIndex = 4;
             break;
         case "asia pacific":
-            contCatIndex = 5;
+            continentIndex = 5;
             break;
         // "international" gets -100, kept apart from unknown regions at -1, and both fall outside
         // any array index.
         case "international":
-            contCatIndex = -100;
+            continentIndex = -100;
             break;
         }
-        return contCatIndex;
+        return continentIndex;
     }
 }

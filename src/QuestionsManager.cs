@@ -99,7 +99,7 @@ public class QuestionsManager
             }
 
             // question qui n'est pas dans les categories selectionnées
-            int categoryIndex = PlayableQuestionsSet[i].getCateroryIndex();
+            int categoryIndex = PlayableQuestionsSet[i].getCategoryIndex();
             if (categoryIndex == -1)
             {
                 Debug.Log("Suppression id:" + PlayableQuestionsSet[i].id + " car catégorie inconnu");

@@ -303,11 +303,11 @@ public class GameTests
 
         Question question = new Question(JsonMapper.ToObject(QuestionJson("x", 3, "RAW MATERIAL", "asia pacific", "2")));
         Assert.Equal("a2", question.getGoodAnswer());
-        Assert.Equal(5, question.getCateroryIndex());
+        Assert.Equal(5, question.getCategoryIndex());
         Assert.Equal(5, question.getContinentIndex());
 
         question = new Question(JsonMapper.ToObject(QuestionJson("x", 2, "Pastry", "Antarctica")));
-        Assert.Equal(-1, question.getCateroryIndex());
+        Assert.Equal(-1, question.getCategoryIndex());
         Assert.Equal(-1, question.getContinentIndex());
         Assert.Equal(-100, new Question(JsonMapper.ToObject(QuestionJson("x", 2, "Process", "International"))).getContinentIndex());
     }
