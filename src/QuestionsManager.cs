@@ -59,24 +59,24 @@ public class QuestionsManager
         Debug.Log("------------- makePlayableQuestionsSet --------------"+withAlreadyAsked);
 
         // Récupérer la liste des catégories choisies
-        bool[] temCategories = PlayerPrefsX.GetBoolArray("categoriesSelected", false, 6);
+        bool[] categoriesSelected = PlayerPrefsX.GetBoolArray("categoriesSelected", false, 6);
 
         // Récupérer la liste des continents choisis
-        bool[] temContinents = PlayerPrefsX.GetBoolArray("continentsSelected", false, 6);
+        bool[] continentsSelected = PlayerPrefsX.GetBoolArray("continentsSelected", false, 6);
 
         // les questions déja posées
-        List<string> temAlreadyAsked = PlayerPrefsX.GetStringList("alreadyAsked");
+        List<string> alreadyAsked = PlayerPrefsX.GetStringList("alreadyAsked");
 
         // Récupérer la totalité des questions en local
         PlayableQuestionsSet = new List<Question>(QuestionsSet);
 
         // Compter les categories et continents selectionnées
-        int sumTemCategories = 0;
-        int sumTemContinents = 0;
+        int sumCategoriesSelected = 0;
+        int sumContinentsSelected = 0;
         for (int i = 0; i < 6; i++)
         {
-            sumTemCategories += temCategories[i] ? 1 : 0;
-            sumTemContinents += temContinents[i] ? 1 : 0;
+            sumCategoriesSelected += categoriesSelected[i] ? 1 : 0;
+            sumContinentsSelected += continentsSelected[i] ? 1 : 0;
         }
 
         // Filtrer en foction des categories selectionnées
@@ -91,7 +91,7 @@ public class QuestionsManager
             }
 
             // question deja posée
-            if (!withAlreadyAsked && temAlreadyAsked.Contains(PlayableQuestionsSet[i].id))
+            if (!withAlreadyAsked && alreadyAsked.Contains(PlayableQuestionsSet[i].id))
             {
                 Debug.Log("Suppression id:" + PlayableQuestionsSet[i].id + " car elle a déja été posée");
                 PlayableQuestionsSet.RemoveAt(i);
@@ -106,7 +106,7 @@ public class QuestionsManager
                 PlayableQuestionsSet.RemoveAt(i);
                 continue;
             }
-            if (sumTemCategories > 0 && categoryIndex >= 0 && categoryIndex <= 5 && !temCategories[categoryIndex])
+            if (sumCategoriesSelected > 0 && categoryIndex >= 0 && categoryIndex <= 5 && !categoriesSelected[categoryIndex])
             {
                 Debug.Log("Suppression id:" + PlayableQuestionsSet[i].id + " car elle n'est pas dans une catégorie jouable");
                 PlayableQuestionsSet.RemoveAt(i);
@@ -121,7 +121,7 @@ public class QuestionsManager
                 PlayableQuestionsSet.RemoveAt(i);
                 continue;
             }
-            if (sumTemContinents > 0)
+            if (sumContinentsSelected > 0)
             {
                 // Values below -1 are treated as international questions: they are dropped only
                 // when some continent is selected and kept when none is.
@@ -131,7 +131,7 @@ public class QuestionsManager
                     PlayableQuestionsSet.RemoveAt(i);
                     continue;
                 }
-                else if (continentIndex >= 0 && continentIndex <= 5 && !temContinents[continentIndex])
+                else if (continentIndex >= 0 && continentIndex <= 5 && !continentsSelected[continentIndex])
                 {
                     Debug.Log("Suppression id:" + PlayableQuestionsSet[i].id + " car elle n'est pas dans un continent jouable");
                     PlayableQuestionsSet.RemoveAt(i);
