@@ -90,14 +90,14 @@ public class DashboardController : MonoBehaviour
     {
         // Falls back to the system language name when no choice has been saved. Any value other
         // than French or English leaves both buttons unchanged.
-        string isLanguage = PlayerPrefs.GetString("language", Application.systemLanguage.ToString());
+        string language = PlayerPrefs.GetString("language", Application.systemLanguage.ToString());
 
-        if (isLanguage == "French")
+        if (language == "French")
         {
             frButton.GetComponent<Image>().enabled = true;
             enButton.GetComponent<Image>().enabled = false;
         }
-        else if (isLanguage == "English")
+        else if (language == "English")
         {
 
             frButton.GetComponent<Image>().enabled = false;
