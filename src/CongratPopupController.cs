@@ -161,7 +161,7 @@ public class CongratPopupController : MonoBehaviour
                 // Continent tier 2 is treated as the top here, so with no category change it gets
                 // the single-event panel. Each continent's sprite array must hold at least three
                 // entries.
-                if (anEvent.continentTierIndex == 2 && !anEvent.categoryUp) {
+                if (anEvent.continentTierIndex == (int)MBTypeEvent.MB_EVENT_CONTINENT_METALLURGIST && !anEvent.categoryUp) {
                     // ############################################################
                     // One Event
 
@@ -216,7 +216,7 @@ public class CongratPopupController : MonoBehaviour
                     }
 
                     continentText.text = GameManager.instance.getTranslation(text).Replace ("\n", " ");
-                    if (anEvent.continentTierIndex == 2)
+                    if (anEvent.continentTierIndex == (int)MBTypeEvent.MB_EVENT_CONTINENT_METALLURGIST)
                     {
                         continentDetailText.text = GameManager.instance.getTranslation("events.masterbaker");
                     }
@@ -227,11 +227,11 @@ public class CongratPopupController : MonoBehaviour
                         // values.
                         switch (anEvent.continentTierIndex)
                         {
-                        case 0:
+                        case (int)MBTypeEvent.MB_EVENT_CONTINENT_APPRENTICE:
                             questionCount = GameManager.instance.getContinentParam("firsttier");
                             tierText = GameManager.instance.getTranslation("commons.first");
                             break;
-                        case 1:
+                        case (int)MBTypeEvent.MB_EVENT_CONTINENT_MASTERBAKER:
                             questionCount = GameManager.instance.getContinentParam("secondtier");
                             tierText = GameManager.instance.getTranslation("commons.second");
                             break;
