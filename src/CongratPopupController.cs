@@ -133,7 +133,7 @@ public class CongratPopupController : MonoBehaviour
                     // Hat i shows when the tier is above i, so tier 2 shows hats 0 and 1 and tier
                     // 3 shows all three.
                     for (int i = 0; i < 3; i++) {
-                        Hats [i].gameObject.SetActive (anEvent.categoryTierIndex > i ? true : false);
+                        Hats [i].gameObject.SetActive (anEvent.categoryTierIndex > i);
                     }
 
                     string text = "dashboard.categories.name" + (anEvent.categoryIndex + 1);

@@ -44,15 +44,15 @@ public class Question
     public string difficulty { get; set; }
 
     public bool isContinentIs (string continentToCheck) {
-        return (continent == continentToCheck) ? true : false;
+        return continent == continentToCheck;
     }
 
     public bool isCategoryIs(string categoryToCheck){
-        return (category == categoryToCheck) ? true : false;
+        return category == categoryToCheck;
     }
 
     public bool isDifficultyIs(string difficultyToCheck){
-        return (difficulty == difficultyToCheck) ? true : false;
+        return difficulty == difficultyToCheck;
     }
 
     public string getGoodAnswer() {
